@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Trigger_zone : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
