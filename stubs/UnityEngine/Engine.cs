@@ -108,7 +108,7 @@ namespace UnityEngine {
 		}
 		static void Each(string method, Func<MonoBehaviour, bool> ready) {
 			foreach (var b in scene.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
-				if (b.gameObject.activeInHierarchy && scene.Contains(b.gameObject) && ready(b)) b.Call(method, null);
+				if (b.gameObject.activeInHierarchy && ready(b)) b.Call(method, null);
 		}
 
 		/// <summary>One frame of 0.02 s of real time.</summary>
