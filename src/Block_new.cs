@@ -63,12 +63,12 @@ public class Block_new : MonoBehaviour {
 		// nothing here.
 		if (collision.transform.parent != transform.parent && (collision.transform.tag != "wall")) {
 			if (spawn.spawned == false) {
-				// The first landing below height 5 spawns exactly one new piece, since the spawned
-				// flag blocks repeats.
+				// The first landing spawns exactly one new piece when it is below height 5; the spawned
+				// flag blocks repeats and lets a higher first landing end the round below.
 				if (transform.position.y < 5) {
 					Spawn_detail();		
-					spawn.spawned = true;		
 				}
+				spawn.spawned = true;		
 			}
 			if (spawn.spawned) {
 				// Any block of a settled piece hitting something above height 3 ends the round and

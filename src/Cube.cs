@@ -38,7 +38,7 @@ public class Cube : MonoBehaviour {
 		// Counts are taken at most every half second.
 		if (Time.time - cooldown > 0.5f) {
 			foreach(var hit in colliders) {
-				if(hit.tag == "green_active")
+				if(hit != null && hit.tag == "green_active")
 					i++;
 			}
 			cooldown = Time.time;

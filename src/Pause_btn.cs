@@ -6,7 +6,7 @@ using UnityEngine;
 public class Pause_btn : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
-		gameObject.transform.position = new Vector3 (Screen.width, Screen.height,0);
+		gameObject.transform.position = new Vector3 (1, 1,0);
 	}
 	// Update is called once per frame
 	void Update () {

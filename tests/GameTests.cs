@@ -109,7 +109,7 @@ public class GameTests {
 		var score = Obj("Score_count").guiText;
 		Assert.Equal(53, score.fontSize);
 		Assert.Equal(new Vector2(0, -80), score.pixelOffset);
-		Assert.Equal(new Vector3(800, 600, 0), Obj("Pause_btn").transform.position);
+		Assert.Equal(new Vector3(1, 1, 0), Obj("Pause_btn").transform.position);
 	}
 
 	// Job 6
@@ -135,8 +135,6 @@ public class GameTests {
 	public void Landing_spawns_the_next_piece_once() {
 		Do("level 1");
 		var blocks = Blocks(Pieces[0]);
-		Do($"touch {Id(blocks[0])} Floor");
-		Assert.Single(Pieces);
 		foreach (var b in blocks) Do($"move {Id(b)} 0 1 0");
 		Do($"touch {Id(blocks[0])} {Id(blocks[1])}");
 		Do($"touch {Id(blocks[0])} wall1");
@@ -211,6 +209,14 @@ public class GameTests {
 		Assert.Equal("your score: 12", Obj("Your_score").guiText.text);
 		Assert.Equal(12, PlayerPrefs.GetInt("Score"));
 		Assert.Equal(0f, Time.timeScale);
+		// A falling piece that first lands high up on the stack ends the round too.
+		Do("level 1");
+		first = Blocks(Pieces[0]);
+		Land(first[0]);
+		Do($"move {Id(first[1])} 0 3 0");
+		Do($"move {Id(Blocks(Pieces[1])[0])} 0 5 0");
+		Do($"touch {Id(Blocks(Pieces[1])[0])} {Id(first[1])}");
+		Assert.Equal((true, 2), (Obj("Over_menu").active, Pieces.Count));
 	}
 
 	// Job 11
@@ -265,6 +271,9 @@ public class GameTests {
 		Assert.Equal(("purple_active", "Self-Illumin/Diffuse"), (cubes[2].tag, cubes[2].renderer.material.shader.name));
 		Do($"leave {Id(triggers[2])} {Id(purple)}");
 		Assert.Equal(("Untagged", "Diffuse"), (cubes[2].tag, cubes[2].renderer.material.shader.name));
+		// A neighbour destroyed since the start does not stop the green check.
+		Do($"overlap {Id(triggers[2])} {Id(purple)}");
+		Do("send Level Remove purple");
 		Do($"overlap {Id(triggers[0])} {Id(triggers[1])}");
 		Assert.Equal("green_active", cubes[1].tag);
 		Do("wait 0.26");

@@ -125,6 +125,7 @@ namespace UnityEngine {
 				if (scene.Contains(r.owner.gameObject)) Advance(r); else routines.Remove(r);
 			foreach (var o in doomed) {
 				o.transform.parent = null;
+				o.gone = true;
 				o.Remove();
 			}
 			doomed.Clear();

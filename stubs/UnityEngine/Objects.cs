@@ -11,6 +11,12 @@ namespace UnityEngine {
 		readonly int id = ++count;
 		public string name;
 		public int GetInstanceID() => id;
+		/// <summary>Like the engine's, a destroyed object compares equal to null.</summary>
+		internal virtual bool destroyed => false;
+		public static bool operator ==(Object a, Object b) => a is null || a.destroyed ? b is null || b.destroyed : ReferenceEquals(a, b);
+		public static bool operator !=(Object a, Object b) => !(a == b);
+		public override bool Equals(object o) => ReferenceEquals(this, o);
+		public override int GetHashCode() => id;
 
 		/// <summary>Copies a prefab or scene object, with its children, into the scene.</summary>
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
@@ -28,6 +34,8 @@ namespace UnityEngine {
 		public string tag = "Untagged";
 		public bool active = true;
 		public Transform transform;
+		internal bool gone;
+		internal override bool destroyed => gone || transform.parent is Transform p && p.gameObject.destroyed;
 
 		public GameObject(string name) {
 			this.name = name;
@@ -71,7 +79,8 @@ namespace UnityEngine {
 		public Renderer renderer => GetComponent<Renderer>();
 		public GUIText guiText => GetComponent<GUIText>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+		public string tag { get => destroyed ? throw new MissingReferenceException(GetType().Name + " has been destroyed") : gameObject.tag; set => gameObject.tag = value; }
+		internal override bool destroyed => gameObject.destroyed;
 		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 		internal virtual Component Clone(GameObject owner) {
 			var c = (Component)MemberwiseClone();
@@ -87,14 +96,19 @@ namespace UnityEngine {
 		Transform up;
 		public Vector3 localScale = new Vector3(1, 1, 1);
 		public Vector3 position {
-			get => up == null ? local : up.position + local;
-			set => local = up == null ? value : value - up.position;
+			get => up is null ? local : up.position + local;
+			set => local = up is null ? value : value - up.position;
 		}
 		public Transform parent {
 			get => up;
 			set { up?.children.Remove(this); up = value; value?.children.Add(this); }
 		}
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+	}
+
+	/// <summary>Thrown on use of an object that was destroyed.</summary>
+	public class MissingReferenceException : Exception {
+		public MissingReferenceException(string message) : base(message) { }
 	}
 
 	public class MonoBehaviour : Component {
@@ -104,7 +118,9 @@ namespace UnityEngine {
 		public void StartCoroutine(IEnumerator routine) => Engine.Run(this, routine);
 		internal void Call(string method, object arg) {
 			var m = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			m?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { arg }, null);
+			// Like the engine, a script's exception is logged and the frame goes on.
+			try { m?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { arg }, null); }
+			catch (Exception e) { Console.WriteLine(e.Message); }
 		}
 	}
 
