@@ -6,8 +6,8 @@ using UnityEngine;
 public class Block_new : MonoBehaviour {
 	bool in_collision = false;
 	bool in_active = false; 
-	Texture temp1;
-	Texture temp2;
+	Texture own_texture;
+	Texture other_texture;
     bool rotating = false;
 	GameObject particle;
 	Shader shader;
@@ -57,8 +57,8 @@ public class Block_new : MonoBehaviour {
 	void OnCollisionEnter(Collision collision) {
 
 		/////CHECKING TEXTURES AND COLLIDERS TO WORK OUT GAME OVER/////
-		temp1 = renderer.material.GetTexture("_MainTex");
-		temp2 = collision.gameObject.renderer.material.GetTexture("_MainTex");
+		own_texture = renderer.material.GetTexture("_MainTex");
+		other_texture = collision.gameObject.renderer.material.GetTexture("_MainTex");
 		// Only contact with another piece counts; touching blocks of its own piece or a wall does
 		// nothing here.
 		if (collision.transform.parent != transform.parent && (collision.transform.tag != "wall")) {
@@ -81,7 +81,7 @@ public class Block_new : MonoBehaviour {
 		}
 		// Tags move idle to connected to active as matching blocks touch; in_collision stops one
 		// block promoting more than one neighbour per contact.
-		if (temp1 == temp2) {
+		if (own_texture == other_texture) {
 			if (collision.gameObject.tag == "idle" && !in_collision) {
 				collision.gameObject.tag = "connected";
 				in_collision = true;			
@@ -125,10 +125,10 @@ public class Block_new : MonoBehaviour {
 		}
 	}
 	void OnCollisionStay(Collision collision) {
-		temp1 = renderer.material.GetTexture("_MainTex");
-		temp2 = collision.gameObject.renderer.material.GetTexture("_MainTex");
+		own_texture = renderer.material.GetTexture("_MainTex");
+		other_texture = collision.gameObject.renderer.material.GetTexture("_MainTex");
 		// Each block schedules its own removal and scores only once, guarded by in_active.
-		if (temp1 == temp2 && collision.gameObject.tag == "active" && !in_active) {
+		if (own_texture == other_texture && collision.gameObject.tag == "active" && !in_active) {
 			gameObject.tag = "active";
 			// The 3 second delay lets the chain light up before blocks vanish.
 			Invoke ("Remove_block", 3.0f);
@@ -144,9 +144,9 @@ public class Block_new : MonoBehaviour {
 	/// Breaking contact drops the neighbour back to idle so it can link again later.
 	/// </summary>
 	void OnCollisionExit(Collision collision) {
-		temp1 = renderer.material.GetTexture("_MainTex");
-		temp2 = collision.gameObject.renderer.material.GetTexture("_MainTex");
-		if (temp1 == temp2) {
+		own_texture = renderer.material.GetTexture("_MainTex");
+		other_texture = collision.gameObject.renderer.material.GetTexture("_MainTex");
+		if (own_texture == other_texture) {
 			if (gameObject.tag == "active" || collision.gameObject.tag == "connected") {
 				if (in_collision) {
 					collision.gameObject.tag = "idle";

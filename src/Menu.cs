@@ -5,7 +5,7 @@ using System.Collections;
 /// Main menu; submenus are shown and hidden by toggling their root objects.
 /// </summary>
 public class Menu : MonoBehaviour {
-	GameObject start,howto,score,exit,main;
+	GameObject start,ach_btn,score,exit,main;
     GameObject ach, menu, score_menu;
     GameObject back_ach, back_dif, back_score;
 	GameObject easy_dif, medium_dif, insane_dif, select_dif;
@@ -34,8 +34,7 @@ public class Menu : MonoBehaviour {
 		back_dif = GameObject.Find("Back_dif");
 		back_ach = GameObject.Find("Back_ach");
 		start = GameObject.Find("Start");
-		// The object named Ach opens the achievements panel, held here as howto.
-		howto = GameObject.Find("Ach");
+		ach_btn = GameObject.Find("Ach");
 		score = GameObject.Find("Score");
 		exit = GameObject.Find("Exit");
 		main = GameObject.Find("Main_menu");
@@ -143,7 +142,7 @@ public class Menu : MonoBehaviour {
                 main.active = false;
                 score_menu.active = true;
             }
-            if (howto.guiText.HitTest(Input.mousePosition) && main.active)
+            if (ach_btn.guiText.HitTest(Input.mousePosition) && main.active)
             {
                 
                 main.active = false;
