@@ -20,11 +20,9 @@ public class Control : MonoBehaviour {
 	public static AudioSource audioSource3;
 	void Start () {
 
-		Vector3 v = new Vector3(0, 1.0f,90);
 		// Viewport x 0 and 1 at depth 90 put the walls on the left and right screen edges.
-		GameObject.Find ("wall1").transform.position = Camera.main.ViewportToWorldPoint(v);
-		Vector3 v2 = new Vector3(1.0f, 1.0f,90);
-		GameObject.Find ("wall2").transform.position = Camera.main.ViewportToWorldPoint(v2); 
+		GameObject.Find ("wall1").transform.position = Camera.main.ViewportToWorldPoint(new Vector3(0, 1.0f,90));
+		GameObject.Find ("wall2").transform.position = Camera.main.ViewportToWorldPoint(new Vector3(1.0f, 1.0f,90)); 
 
 		sound_time = Time.time;
 		GameObject MainCamera = GameObject.Find ("Main_Camera");
