@@ -33,7 +33,6 @@ public class GameTests {
 		Do($"touch {Id(block)} Floor");
 	}
 
-	// Job 1
 	[Fact]
 	public void Sound_button_toggles_muted() {
 		Do("click Sound");
@@ -51,7 +50,6 @@ public class GameTests {
 		Assert.Equal(0.5f, Obj("Sound").renderer.material.color.a);
 	}
 
-	// Job 2
 	[Fact]
 	public void Menu_panels_open_and_return() {
 		PlayerPrefs.SetInt("Score0", 7);
@@ -71,7 +69,6 @@ public class GameTests {
 		Assert.True(Engine.quit);
 	}
 
-	// Job 3
 	[Fact]
 	public void Difficulty_is_saved_and_the_round_loads() {
 		foreach (var (button, dif) in new[] { ("Easy_dif", 0), ("Medium_dif", 1), ("Insane_dif", 2) }) {
@@ -83,7 +80,6 @@ public class GameTests {
 		}
 	}
 
-	// Job 4
 	[Fact]
 	public void Achievements_grey_out_unmet_rules() {
 		PlayerPrefs.SetInt("Score0", 1001);
@@ -100,7 +96,6 @@ public class GameTests {
 		}
 	}
 
-	// Job 5
 	[Fact]
 	public void Texts_scale_to_the_width_and_the_pause_button_sits_in_the_corner() {
 		Assert.Equal(80, Obj("Start").guiText.fontSize);
@@ -112,7 +107,6 @@ public class GameTests {
 		Assert.Equal(new Vector3(1, 1, 0), Obj("Pause_btn").transform.position);
 	}
 
-	// Job 6
 	[Fact]
 	public void Round_starts_with_walls_sounds_hidden_menus_and_a_pulsing_score() {
 		Do("level 1");
@@ -130,7 +124,6 @@ public class GameTests {
 		Assert.Equal(("3", 53, new Vector2(0, -80)), (score.text, score.fontSize, score.pixelOffset));
 	}
 
-	// Job 7
 	[Fact]
 	public void Landing_spawns_the_next_piece_once() {
 		Do("level 1");
@@ -146,7 +139,6 @@ public class GameTests {
 		Assert.Equal(1, Sounds("Tick"));
 	}
 
-	// Job 8
 	[Fact]
 	public void Same_colour_blocks_link_score_and_clear() {
 		Do("level 1");
@@ -177,7 +169,6 @@ public class GameTests {
 		Assert.All(particles, p => Assert.Same(Texture(a), Texture(p)));
 	}
 
-	// Job 9
 	[Fact]
 	public void Particles_fly_shrink_and_vanish() {
 		Do("level 1");
@@ -195,7 +186,6 @@ public class GameTests {
 		Assert.DoesNotContain(p, Engine.scene);
 	}
 
-	// Job 10
 	[Fact]
 	public void A_settled_piece_struck_high_ends_the_round() {
 		Do("level 1");
@@ -219,7 +209,6 @@ public class GameTests {
 		Assert.Equal((true, 2), (Obj("Over_menu").active, Pieces.Count));
 	}
 
-	// Job 11
 	[Fact]
 	public void Escape_pauses_and_escape_or_continue_resumes() {
 		Do("level 1");
@@ -232,7 +221,6 @@ public class GameTests {
 		Assert.Equal((true, false, 2f), (Obj("Main").active, Obj("Pause_menu").active, Time.timeScale));
 	}
 
-	// Job 12
 	[Fact]
 	public void Menu_buttons_save_the_round_and_load_a_level() {
 		PlayerPrefs.SetInt("dif", 1);
@@ -253,7 +241,6 @@ public class GameTests {
 		Assert.Equal(120, PlayerPrefs.GetInt("Score1"));
 	}
 
-	// Job 13
 	[Fact]
 	public void Simple_blocks_spawn_once_and_light_same_colour_triggers() {
 		Do("level 2");
@@ -281,7 +268,6 @@ public class GameTests {
 		Assert.DoesNotContain(cubes[1], Engine.scene);
 	}
 
-	// Job 14
 	[Fact]
 	public void Remove_message_destroys_one_colour() {
 		Do("level 2");
